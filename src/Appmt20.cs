@@ -40,15 +40,18 @@ namespace Obdalin.Applib.APMT0C {
 				string cu_no=exMTOA["cu_no"].ToString().Replace("'","''");
 				string mt_code="K";                
 				string strWhStatement="";
+				string strPostStatement="";
 				
 				strWhStatement=" a.mt_ym='"+mt_ym+"' and a.mt_whno='"+mt_whno+"' ";
 				if (mt_area!="")
 				{
 					strWhStatement=strWhStatement+" and a.mt_area='"+mt_area+"' ";
+					strPostStatement=strPostStatement+" and a.mt_area='"+mt_area+"' ";
 				}
 				if (cu_no!="")
 				{
 					strWhStatement=strWhStatement+" and a.cu_no='"+cu_no+"' ";
+					strPostStatement=strPostStatement+" and a.cu_no='"+cu_no+"' ";
 				}
 
                 //系统时间
@@ -143,12 +146,12 @@ namespace Obdalin.Applib.APMT0C {
 						break;
 
 					case TagDBType.SQLSERVER:
-					    strSql=@" update mesmt20d1 a set rtd_post='Y' where exists "+
+					    strSql=@" update a set rtd_post='Y' from mesmt20d1 a where exists "+
 					          @"  (  select 1 from   mesmt20h b "+ 
 					          @"  where  a.mt_list=b.mt_list " + 
 					          @"  and a.mt_ym='"+mt_ym+@"' "+ 
 					          @"  and b.mt_whno='"+mt_whno+@"' "+ 
-					          @"  and nvl(a.cnl_yn,'N')<>'Y' "+ 
+					          @"  and isnull(a.cnl_yn,'N')<>'Y' "+ 
 					          @"  )";
 						break;
 					default:
@@ -161,7 +164,7 @@ namespace Obdalin.Applib.APMT0C {
 					          @"  )";
 						break;
 				}
-				Odb.ExecuteNonQuery(strSql);
+				Odb.ExecuteNonQuery(strSql+strPostStatement);
 
 				Odb.Commit();
 

@@ -70,6 +70,7 @@ namespace Obdalin.Applib.APMT0C.Tests
 		{
 			Assert.Equal("MTK"+strToday+"0001",new AppProxy().CreateMtDiff(Input("A1","C1"))["mt_list"]);
 			Assert.Equal("A1C1P1:-2,A1C1P1:8",Sql(strLines));
+			Assert.Equal("3Y,4N,5Y,6N,7N,100N,1000Y",Sql(strPosted));
 
 			DbAccess odb=new DbAccess(Input("A2",""));
 			odb.BeginTran();
