@@ -56,6 +56,10 @@ namespace Obdalin.Applib.APMT0C {
 
                 //系统时间
                 string strSql="select to_char(sysdate,'yyyy/mm/dd') from dual";
+				if (Odb.DbType==TagDBType.SQLSERVER)
+				{
+					strSql="select convert(varchar(10),getdate(),111)";
+				}
 				string workdate=Odb.ExecuteScalar(strSql).ToString();
 
                 //单据号
