@@ -66,8 +66,7 @@ namespace Obdalin.Applib.APMT0C {
 				string list=Serverlib.AutoNOA(Odb,workdate,"MT",mt_code,"htmt03h","mt_code,mt_list",mt_code+",");
 
                 //单据头
-				Guid guid = Guid.NewGuid();
-				string strguid=guid.ToString();
+				string strguid=Guid.NewGuid().ToString();
                 strSql="insert into htmt03h (guid,mt_code,mt_list,mt_date,mt_whno,ht_type) values( "+
                     @"'"+strguid+"','"+mt_code+strKey+list+strKey+mt_date+strKey+mt_whno+@"','2')";
 				Odb.ExecuteNonQuery(strSql);
