@@ -90,7 +90,7 @@ namespace Obdalin.Applib.APMT0C {
 							@" select  b.mt_whno,a.mt_ym,a.mt_area,a.cu_no,a.frm_no,a.su_no,a.el_no,a.pt_no,a.lot_no,a.bin_no, 0-sum(nvl(a.mt_qty,0)) mt_qty "+ 
 							@"   from mesmt21h a,   mespb17h b   where a.mt_area=b.mt_area(+)  "+
 							@"   group by b.mt_whno,a.mt_ym,a.mt_area,a.cu_no,a.frm_no,a.su_no,a.el_no,a.pt_no,a.lot_no,a.bin_no   "+
-							@"  ) a  where "+strWhStatement+"";
+							@"  ) a  where "+strWhStatement;
 						break;
 
 					case TagDBType.SQLSERVER:
@@ -110,7 +110,7 @@ namespace Obdalin.Applib.APMT0C {
 							@"   from mesmt21h a  "+
 							@"  left join mespb17h b on a.mt_area=b.mt_area "+
 							@"  group by b.mt_whno,a.mt_ym,a.mt_area,a.cu_no,a.frm_no,a.su_no,a.el_no,a.pt_no,a.lot_no,a.bin_no   "+
-							@"  ) a  where "+strWhStatement+"";
+							@"  ) a  where "+strWhStatement;
 						break;
 					default:
 						strSql=" insert into htmt03d1 "+
@@ -129,7 +129,7 @@ namespace Obdalin.Applib.APMT0C {
 							@"   from mesmt21h a  "+
 							@"  left join mespb17h b on a.mt_area=b.mt_area "+
 							@"  group by b.mt_whno,a.mt_ym,a.mt_area,a.cu_no,a.frm_no,a.su_no,a.el_no,a.pt_no,a.lot_no,a.bin_no   "+
-							@"  ) a  where "+strWhStatement+"";
+							@"  ) a  where "+strWhStatement;
 						break;
 				}
 				Odb.ExecuteNonQuery(strSql);
