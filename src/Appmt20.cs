@@ -26,7 +26,7 @@ namespace Obdalin.Applib.APMT0C {
 		/// </summary>
 		public ExchData CreateMtDiff()
 		{
-            string strKey = @"','";
+            string strSeparator = @"','";
 			try
 			{
 				Odb.BeginTran();
@@ -68,7 +68,7 @@ namespace Obdalin.Applib.APMT0C {
                 //单据头
 				string strguid=Guid.NewGuid().ToString();
                 strSql="insert into htmt03h (guid,mt_code,mt_list,mt_date,mt_whno,ht_type) values( "+
-                    @"'"+strguid+"','"+mt_code+strKey+list+strKey+mt_date+strKey+mt_whno+@"','2')";
+                    @"'"+strguid+"','"+mt_code+strSeparator+list+strSeparator+mt_date+strSeparator+mt_whno+@"','2')";
 				Odb.ExecuteNonQuery(strSql);
 
                 //插入单据，以转入成品库存					
